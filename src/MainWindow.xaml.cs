@@ -46,7 +46,6 @@ namespace MementoMoriTool
         {
             this.InitializeComponent();
             KeyHookUtil.ExecGlobalKeyHook();
-            KeyHookUtil.UnHook();
             this.model = new InputSettingModel();
             // Must be read here in the constructor, because OnLoaded copies these saved values
             // into the model as soon as the window appears.
@@ -384,6 +383,19 @@ namespace MementoMoriTool
         /// <param name="e"></param>
         private void WindowClosing(object sender, CancelEventArgs e)
         {
+            KeyHookUtil.UnHook();
+
+            //入力値を保存する（お知らせ日時を消さないように読み直す）
+            var saveConfigUtil = new SaveConfigUtil<SaveConfigModel>("settings.json");
+            var config = saveConfigUtil.Read();
+            config.RetryCount = this.model.RetryCount;
+            config.Potential1 = this.model.Potential1;
+            config.Potential2 = this.model.Potential2;
+            config.Potential3 = this.model.Potential3;
+            config.Potential4 = this.model.Potential4;
+            config.Potential5 = this.model.Potential5;
+            config.PotentialValue = this.model.PotentialValue;
+            saveConfigUtil.Save(config);
         }
 
         /// <summary>
