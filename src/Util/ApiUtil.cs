@@ -19,7 +19,7 @@ namespace MementoMoriTool.Util
 {
     internal class ApiUtil
     {
-        private const string URL = "https://api.tool-site.example/log-web";
+        private static readonly string URL = Environment.GetEnvironmentVariable("MEMENTOMORI_API_URL") ?? "https://api.tool-site.example/log-web";
 
         private readonly static NLog.Logger logger = NLog.LogManager.GetLogger("fileLogger");
         /// <summary>
