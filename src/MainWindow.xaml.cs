@@ -184,10 +184,11 @@ namespace MementoMoriTool
                         sw.Restart();
 
                         //終了予定時間を算出
-                        var averageTime = Math.Round(sumTime / retryCount ,1, MidpointRounding.AwayFromZero);
-                        // The average is multiplied by the battles still to go. For example,
-                        // sumTime 60.0 with retryCount 5 gives an average of 12.0, and with
-                        // RetryCount 100 that is 12.0 × 95 = 1140 seconds from now.
+                        var averageTime = Math.Round(sumTime / (retryCount - 1) ,1, MidpointRounding.AwayFromZero);
+                        // sumTime holds retryCount - 1 timed battles, and the average is multiplied
+                        // by the battles still to go. For example, sumTime 60.0 with retryCount 5
+                        // gives an average of 15.0, and with RetryCount 100 that is 15.0 × 95 = 1425
+                        // seconds from now.
                         var endTimeSec = averageTime * (this.model.RetryCount - retryCount);
                         var endTime = DateTime.Now.AddSeconds(endTimeSec);
 
